@@ -1,0 +1,13 @@
+using System;
+
+namespace BrariRa.Models
+{
+    /// <summary>
+    /// Reference data pairing an ID with a display name.
+    /// </summary>
+    public class EmissionPoint
+    {
+        public Guid ID { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,218 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net;
+using System.Net.Http.Headers;
+using Newtonsoft.Json;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace BrariRa.Repositories
+{
+    /// <summary>
+    /// Client for the VendorBills endpoint, offering get, insert and delete. There is no list
+    /// method.
+    /// </summary>
+    public class VendorBillsRepository : BaseRepository
+    {
+        string _email, _password, _company, _role, _apiBase;
+        Guid _appid;
+        Config.ServerEnum _server;
+        /// <summary>
+        /// BASE_URL is referenced only in GetAsync. InsertAsync and DeleteAsync hardcode
+        /// "VendorBills" separately.
+        /// </summary>
+        const string BASE_URL = "VendorBills";
+
+        /// <summary>
+        /// Any server value other than Development, Staging or Beta selects the production base
+        /// address.
+        /// </summary>
+        public VendorBillsRepository(string email, string password, string company, string role, Guid appid, Config.ServerEnum server = Config.ServerEnum.Production)
+        {
+            _email = email;
+            _password = password;
+            _company = company;
+            _role = role;
+            _appid = appid;
+            _server = server;
+
+            if (_server == Config.ServerEnum.Development)
+                _apiBase = "http://localhost:16414/api/";
+            else if (_server == Config.ServerEnum.Staging)
+                _apiBase = "http://api-staging.example/api/";
+            else if (_server == Config.ServerEnum.Beta)
+                _apiBase = "http://api-beta.example/api/";
+            else
+                _apiBase = "https://www.tortalia.net/api/";
+        }
+
+        /// <summary>
+        /// ID and DocID are optional and sent as "ID" and "DocID". DocID is not URL-escaped.
+        /// </summary>
+        public async Task<Models.VendorBill> GetAsync(Guid? ID = null, string DocID = null)
+        {
+            /// Create object to store data from the API in a generic format
+            HttpClient client = new HttpClient();
+
+            /// Add the required fields that the API will check, in this case company name, role and app product
+
+            string url = string.Format("{0}{1}?company={2}&role={3}&appid={4}",
+                _apiBase, BASE_URL, _company, _role, _appid);
+
+            // Append ID to the request string if it was specified
+
+            if (ID != null)
+                url += string.Format("&ID={0}", ID);
+
+            // Append DocID to the request string if it was specified
+
+            if (DocID != null)
+                url += string.Format("&DocID={0}", DocID);
+
+            /// Setup the authorization header for the client, Basic followed by the credentials in base 64
+
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
+
+            /// Start the API request of type GET with our parameters
+            HttpResponseMessage response = await client.GetAsync(url);
+
+            // Check if there was an error on the request
+            // if error, create the api response to have the response message with the response code
+            // if not error, content will be inside response message with the documents, erros or place response
+
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                // The error body is read but ignored. Only the status code appears in the thrown
+                // message.
+                string apiBadResponseString = await response.Content.ReadAsStringAsync();
+                Models.ApiResponse errorObject = new Models.ApiResponse();
+                errorObject.message = "Ha ocurrido un error " + response.StatusCode;
+                throw new ApplicationException(errorObject.message);
+            }
+            // Get the content from the response message, the content is always an object of type 
+            // ApiResponse this object will contain the documents, error message and success of the API
+
+            string apiResponseString = await response.Content.ReadAsStringAsync();
+            // An empty body yields null, and the success check below would then throw a
+            // NullReferenceException.
+            var returnedMsg = JsonConvert.DeserializeObject<Models.ApiResponse>(apiResponseString);
+
+            // Check if respose from api was error and return the error message
+            if (!returnedMsg.success)
+                throw new Exception(returnedMsg.message);
+
+            // transform the data in type T object from the api to a string
+            if (returnedMsg.data == null)
+                throw new Exception("Documento no existe");
+
+            // The data field is guaranteed non-null here by the preceding check.
+            var invoicesString = returnedMsg.data.ToString();
+
+            // Trasnform string format of the list to an actual list of type T in the program
+            Models.VendorBill doc = JsonConvert.DeserializeObject<Models.VendorBill>(invoicesString);
+
+            // The bill is deserialized from the re-serialized data, so property names must match
+            // the JSON the API returns.
+            return doc;
+        }
+
+        /// <summary>
+        /// Inserts a document to the specified vendor
+        /// </summary>
+        /// <param name="record">record of type T to be inserted</param>
+        /// <returns>Guid that represents the document in the database</returns>
+        public async Task<Guid> InsertAsync(Models.VendorBill record)
+
+        {
+            /// Create object to store data from the API in a generic format
+            HttpClient client = new HttpClient();
+
+            /// Add the required fields that the API will check, in this case company name, role and app product
+
+            string url = string.Format("{0}VendorBills?company={1}&role={2}&appid={3}",
+                _apiBase, _company, _role, _appid);
+            
+            /// Setup the authorization header for the client, Basic followed by the credentials in base 64
+
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
+
+            // Serialize the object to insert into string format
+            string jsonString = JsonConvert.SerializeObject(record);
+
+            // Create the string content to send to the web api
+            StringContent content = new StringContent(jsonString, Encoding.UTF8, "application/json");
+
+            /// Start the API request of type POST with our parameters
+            HttpResponseMessage response = await client.PostAsync(url, content);
+            
+            // Check if there was an error on the request
+            // if error, create the api response to have the response message with the response code
+            // if not error, content will be inside response message with the documents, erros or place response
+
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                // Any status other than exactly 200 is treated as a failure, including 201.
+                string apiBadResponseString = await response.Content.ReadAsStringAsync();
+                Models.ApiResponse errorObject = new Models.ApiResponse();
+                errorObject.message = "Ha ocurrido un error " + response.StatusCode;
+                throw new ApplicationException(errorObject.message);
+            }
+            // Get the content from the response message, the content is always an object of type 
+            // ApiResponse this object will contain the documents, error message and success of the API
+
+            string apiResponseString = await response.Content.ReadAsStringAsync();
+            // The server's own failure message is passed through unchanged.
+            var returnedMsg = JsonConvert.DeserializeObject<Models.ApiResponse>(apiResponseString);
+
+            // Check if respose from api was error and return the error message
+            if (!returnedMsg.success)
+                throw new Exception(returnedMsg.message);
+
+            // transform the data in type T object from the api to a Guid in string format
+            var guidString = returnedMsg.data.ToString();
+
+            // Trasnform string format to Guid
+            Guid ID = Guid.Parse(guidString);
+
+            // Guid.Parse throws a FormatException if data is not a GUID string, and data being
+            // null throws a NullReferenceException.
+            return ID;
+        }
+
+        /// <summary>
+        /// No status code check is made before parsing. The envelope's success flag alone decides
+        /// the outcome.
+        /// </summary>
+        public async Task DeleteAsync(Guid ID)
+
+        {
+            /// Create object to store data from the API in a generic format
+            HttpClient client = new HttpClient();
+
+            /// Add the required fields that the API will check, in this case company name, role and app product
+
+            string url = string.Format("{0}VendorBills/?company={1}&role={2}&appid={3}&id={4}",
+                _apiBase, _company, _role, _appid, ID);
+
+            /// Setup the authorization header for the client, Basic followed by the credentials in base 64
+
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
+
+            /// Start the API request of type DELETE with our parameters
+            HttpResponseMessage response = await client.DeleteAsync(url);
+
+            // Get the content from the response message, the content is always an object of type 
+            // ApiResponse this object will contain the documents, error message and success of the API
+
+            string apiResponseString = await response.Content.ReadAsStringAsync();
+            // The error body must still be an ApiResponse JSON. Otherwise deserialization fails
+            // here.
+            var returnedMsg = JsonConvert.DeserializeObject<Models.ApiResponse>(apiResponseString);
+
+            // Check if respose from api was error and return the error message
+            if (!returnedMsg.success)
+                throw new Exception(returnedMsg.message);
+        }
+    }
+}

@@ -1,0 +1,161 @@
+using BrariRa.Config;
+using BrariRa.Models;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace BrariRa.Repositories
+{
+    public class  VendorsRepository : BaseRepository
+    {
+        string _email;
+        string _password;
+        string _company;
+        string _role;
+        Guid _appid;
+        ServerEnum _server;
+        string _apiBase;
+        
+        public VendorsRepository(string email, string password, string company, string role, Guid appid, ServerEnum server = ServerEnum.Production)
+        {
+            _email = email;
+            _password = password;
+            _company = company;
+            _role = role;
+            _appid = appid;
+            _server = server;
+
+            if (_server == ServerEnum.Development)
+                _apiBase = "http://localhost:16414/api/";
+            else if (_server == ServerEnum.Staging)
+                _apiBase = "http://staging.erp-api.example/api/";
+            else if (_server == ServerEnum.Beta)
+                _apiBase = "http://beta.erp-api.example/api/";
+            else
+                _apiBase = "https://www.erp-api.example/api/";
+        }
+
+        public async Task<List<VendorFromList>> GetListAsync(int skip = 0)
+        {
+
+            var client = new System.Net.Http.HttpClient();
+            var url = $"{_apiBase}Vendors?skip={skip}&company={_company}&role={_role}&appid={_appid}";
+            client.DefaultRequestHeaders.Authorization =
+                        new AuthenticationHeaderValue("Basic",
+                        GetAuthHeader(_email, _password));
+
+            var response = await client.GetAsync(url);
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                var apiBadResponseString = await response.Content.ReadAsStringAsync();
+                var errorObject = new ApiResponse();
+                errorObject.message = "Ha ocurrido un error " + response.StatusCode;
+                throw new ApplicationException(errorObject.message);
+            }
+
+            var apiResponseString = await response.Content.ReadAsStringAsync();
+            var returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
+
+            if (!returnedMsg.success)
+                throw new Exception(returnedMsg.message);
+
+            var invoicesString = returnedMsg.data.ToString();
+            var list = JsonConvert.DeserializeObject<List<VendorFromList>>(invoicesString);
+            return list;
+        }
+
+        public async Task<Vendor> GetAsync(Guid? ID = null, string name = null, string email = null)
+        {
+
+            var client = new System.Net.Http.HttpClient();
+            
+            var url = $"{_apiBase}Vendors?company={_company}&role={_role}&appid={_appid}";
+            if (ID.HasValue)
+                url += $"&id={ID}";
+            if (name != null)
+                url += $"&name={Uri.EscapeDataString(name)}";
+            if (email != null)
+                url += $"&email={Uri.EscapeDataString(email)}";
+            client.DefaultRequestHeaders.Authorization =
+                        new AuthenticationHeaderValue("Basic",
+                        GetAuthHeader(_email, _password));
+
+            var response = await client.GetAsync(url);
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                var apiBadResponseString = await response.Content.ReadAsStringAsync();
+                var errorObject = new ApiResponse();
+                errorObject.message = "Ha ocurrido un error " + response.StatusCode;
+                throw new ApplicationException(errorObject.message);
+            }
+
+            var apiResponseString = await response.Content.ReadAsStringAsync();
+            var returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
+
+            if (!returnedMsg.success)
+                throw new Exception(returnedMsg.message);
+
+            if (returnedMsg.data == null)
+                throw new Exception("Documento no existe");
+
+            var invoicesString = returnedMsg.data.ToString();
+            var doc = JsonConvert.DeserializeObject<Vendor>(invoicesString);
+            return doc;
+        }
+
+        public async Task<Guid> InsertAsync(Vendor record)
+        {
+            var client = new System.Net.Http.HttpClient();
+            var url = $"{_apiBase}Vendors?company={_company}&role={_role}&appid={_appid}";
+            client.DefaultRequestHeaders.Authorization =
+                        new AuthenticationHeaderValue("Basic",
+                        GetAuthHeader(_email, _password));
+
+            var jsonString = JsonConvert.SerializeObject(record);
+            var content = new System.Net.Http.StringContent(jsonString, Encoding.UTF8, "application/json");
+
+            var response = await client.PostAsync(url, content);
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                var apiBadResponseString = await response.Content.ReadAsStringAsync();
+                var errorObject = new ApiResponse();
+                errorObject.message = "Ha ocurrido un error " + response.StatusCode;
+                throw new ApplicationException(errorObject.message);
+            }
+            
+            var apiResponseString = await response.Content.ReadAsStringAsync();
+            var returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
+            
+            if (!returnedMsg.success)
+                throw new Exception(returnedMsg.message);
+
+            var guidString = returnedMsg.data.ToString();
+            var ID = Guid.Parse(guidString);
+
+            return ID;
+        }
+
+        public async Task DeleteAsync(Guid ID)
+        {
+
+            var client = new System.Net.Http.HttpClient();
+            var url = $"{_apiBase}Vendors/?company={_company}&role={_role}&appid={_appid}&id={ID}";
+            client.DefaultRequestHeaders.Authorization =
+                        new AuthenticationHeaderValue("Basic",
+                        GetAuthHeader(_email, _password));
+
+            var response = await client.DeleteAsync(url);
+            var apiResponseString = await response.Content.ReadAsStringAsync();
+            var returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
+
+            if (!returnedMsg.success)
+                throw new Exception(returnedMsg.message);
+
+        }
+
+    }
+}
