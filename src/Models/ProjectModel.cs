@@ -59,4 +59,13 @@ namespace BrariRa.Models
         public string CustomerName { get; set; }
         public string CustomerAndName { get; set; }
     }
+
+    /// <summary>
+    /// File attached to a project.
+    /// </summary>
+    public class Project_File
+    {
+        public Guid ID { get; set; }
+        public string Name { get; set; }
+    }
 }

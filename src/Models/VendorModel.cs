@@ -247,4 +247,22 @@ namespace BrariRa.Models
         public List<object> Devices { get; set; }
         public List<object> Activities { get; set; }
     }
+
+    /// <summary>
+    /// List form of Vendor.
+    /// </summary>
+    public class VendorFromList
+    {
+        public Guid ID { get; set; }
+        public string Name { get; set; }
+    }
+
+    /// <summary>
+    /// List form of Customer.
+    /// </summary>
+    public class CustomerFromList
+    {
+        public Guid ID { get; set; }
+        public string Name { get; set; }
+    }
 }

@@ -1,7 +1,52 @@
 using System;
+using System.Collections.Generic;
 
 namespace BrariRa.Models
 {
+    /// <summary>
+    /// Cash sale document with its lines, applied documents and payments.
+    /// </summary>
+    public class CashInvoice
+    {
+        public Guid ID { get; set; }
+        public string DocID { get; set; }
+        public DateTime DocDate { get; set; }
+        public Guid? LocationID { get; set; }
+        public List<CashInvoice_Item> Items { get; set; }
+        public List<CashInvoice_Applied_Doc> AppliedDocs { get; set; }
+        public List<CashInvoice_PaymentMethods> PaymentMethods { get; set; }
+    }
+    /// <summary>
+    /// List form of CashInvoice, without its child lists.
+    /// </summary>
+    public class CashInvoiceFromList
+    {
+        public Guid ID { get; set; }
+        public string DocID { get; set; }
+        public DateTime DocDate { get; set; }
+        public Guid? LocationID { get; set; }
+    }
+    /// <summary>
+    /// Cash return document with its lines.
+    /// </summary>
+    public class CashReturn
+    {
+        public Guid ID { get; set; }
+        public string DocID { get; set; }
+        public DateTime DocDate { get; set; }
+        public Guid? LocationID { get; set; }
+        public List<CashReturn_Item> Items { get; set; }
+    }
+    /// <summary>
+    /// List form of CashReturn, without its lines.
+    /// </summary>
+    public class CashReturnFromList
+    {
+        public Guid ID { get; set; }
+        public string DocID { get; set; }
+        public DateTime DocDate { get; set; }
+        public Guid? LocationID { get; set; }
+    }
     /// <summary>
     /// Line of a cash sale; a null ItemID leaves the line without a linked item record, so SKU and
     /// Name carry what is shown.
