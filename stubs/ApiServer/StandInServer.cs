@@ -113,7 +113,7 @@ namespace ApiServer
                     return Page(records.Where(r => _printed.Contains(r)), query["skip"]);
                 case "GET ":
                     var keys = query.Keys.Where(LookupFields.ContainsKey).ToList();
-                    return Envelope(true, null, records.FirstOrDefault(r => keys.All(k =>
+                    return Envelope(true, null, records.FirstOrDefault(r => keys.Count > 0 && keys.All(k =>
                         string.Equals((string)r[LookupFields[k]], query[k], StringComparison.OrdinalIgnoreCase))));
                 case "POST ":
                     var record = JsonConvert.DeserializeObject<JObject>(new StreamReader(request.InputStream).ReadToEnd(), ReadSettings);
