@@ -8,10 +8,9 @@ namespace BrariRa.Models
         public string ID { get; set; }
         public string Name { get; set; }
         /// <summary>
-        /// ExchangeRate is an int, so a fractional rate such as 1.5 fails to deserialize and cannot
-        /// be held.
+        /// ExchangeRate is a decimal, so a fractional rate such as 58.25 is held exactly.
         /// </summary>
-        public int ExchangeRate { get; set; }
+        public decimal ExchangeRate { get; set; }
         public object Notes { get; set; }
         public object Sign { get; set; }
         public object Fraction { get; set; }

@@ -33,10 +33,10 @@ namespace BrariRa.Models
         public bool RequiresBins { get; set; }
         public bool Assembly { get; set; }
         /// <summary>
-        /// Weight, sizes, PurchasePrice and Cost are ints; a JSON number with a fraction fails to
-        /// deserialize into them with Newtonsoft.Json rather than being rounded.
+        /// Weight, sizes, PurchasePrice and Cost are decimals, so a JSON number with a fraction is
+        /// held exactly.
         /// </summary>
-        public int Weight { get; set; }
+        public decimal Weight { get; set; }
         public object WeightUOM { get; set; }
         public object TaxScheduleID { get; set; }
         public object OriginID { get; set; }
@@ -51,12 +51,12 @@ namespace BrariRa.Models
         public object ItemFamilyID { get; set; }
         public object WebStoreImage { get; set; }
         public object BrandID { get; set; }
-        public int Height { get; set; }
-        public int Width { get; set; }
+        public decimal Height { get; set; }
+        public decimal Width { get; set; }
         public object DimensionsUOM { get; set; }
-        public int PurchasePrice { get; set; }
+        public decimal PurchasePrice { get; set; }
         public object PurchasePriceCurrencyID { get; set; }
-        public int Cost { get; set; }
+        public decimal Cost { get; set; }
         public object Sales_AccountID { get; set; }
         public object Inventory_AccountID { get; set; }
         public object Cost_Sales_AccountID { get; set; }

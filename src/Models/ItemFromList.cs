@@ -28,10 +28,9 @@ namespace BrariRa.Models
         public bool RequiresBins { get; set; }
         public bool Assembly { get; set; }
         /// <summary>
-        /// Numeric fields are ints as in Item, so the same deserialize failure applies to
-        /// fractional values.
+        /// Numeric fields are decimals as in Item, so fractional values are held exactly.
         /// </summary>
-        public int Weight { get; set; }
+        public decimal Weight { get; set; }
         public object WeightUOM { get; set; }
         public object TaxScheduleID { get; set; }
         public object OriginID { get; set; }
@@ -46,12 +45,12 @@ namespace BrariRa.Models
         public object ItemFamilyID { get; set; }
         public object WebStoreImage { get; set; }
         public object BrandID { get; set; }
-        public int Height { get; set; }
-        public int Width { get; set; }
+        public decimal Height { get; set; }
+        public decimal Width { get; set; }
         public object DimensionsUOM { get; set; }
-        public int PurchasePrice { get; set; }
+        public decimal PurchasePrice { get; set; }
         public object PurchasePriceCurrencyID { get; set; }
-        public int Cost { get; set; }
+        public decimal Cost { get; set; }
         public object Sales_AccountID { get; set; }
         public object Inventory_AccountID { get; set; }
         public object Cost_Sales_AccountID { get; set; }

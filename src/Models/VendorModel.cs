@@ -31,10 +31,10 @@ namespace BrariRa.Models
         public string FiscalID { get; set; }
         public int FiscalIDType { get; set; }
         /// <summary>
-        /// DiscountPercent and CreditLimit are ints, so fractional values in the payload fail to
-        /// deserialize.
+        /// DiscountPercent and CreditLimit are decimals, so fractional values in the payload are
+        /// kept.
         /// </summary>
-        public int DiscountPercent { get; set; }
+        public decimal DiscountPercent { get; set; }
         public object WebPage { get; set; }
         public object Facebook { get; set; }
         public object Twitter { get; set; }
@@ -50,7 +50,7 @@ namespace BrariRa.Models
         public object ComercialName { get; set; }
         public object BusinessActivity { get; set; }
         public object ParentRelationshipID { get; set; }
-        public int CreditLimit { get; set; }
+        public decimal CreditLimit { get; set; }
         public object SalesTerritoryID { get; set; }
         public int Conditions { get; set; }
         public object CustomerClassID { get; set; }
@@ -170,7 +170,7 @@ namespace BrariRa.Models
         public bool Inactive { get; set; }
         public object FiscalID { get; set; }
         public int FiscalIDType { get; set; }
-        public int DiscountPercent { get; set; }
+        public decimal DiscountPercent { get; set; }
         public object WebPage { get; set; }
         public object Facebook { get; set; }
         public object Twitter { get; set; }
@@ -186,7 +186,7 @@ namespace BrariRa.Models
         public object ComercialName { get; set; }
         public object BusinessActivity { get; set; }
         public object ParentRelationshipID { get; set; }
-        public int CreditLimit { get; set; }
+        public decimal CreditLimit { get; set; }
         public object SalesTerritoryID { get; set; }
         public int Conditions { get; set; }
         public object CustomerClassID { get; set; }

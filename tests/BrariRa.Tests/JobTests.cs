@@ -30,10 +30,10 @@ namespace BrariRa.Tests
         public async Task Currencies()
         {
             var repo = new CurrenciesRepository(Email, Password, Company, Role, AppID, Server);
-            var id = await PostAsync("Currencies", new Currency { Name = "Peso", ExchangeRate = 58 });
+            var id = await PostAsync("Currencies", new Currency { Name = "Peso", ExchangeRate = 58.25m });
             var currency = Assert.Single(await repo.GetListAsync(), c => c.ID == id.ToString());
             Assert.Equal("Peso", currency.Name);
-            Assert.Equal(58, currency.ExchangeRate);
+            Assert.Equal(58.25m, currency.ExchangeRate);
         }
 
         [Fact]
@@ -69,13 +69,13 @@ namespace BrariRa.Tests
         {
             var repo = new ItemsRepository(Email, Password, Company, Role, AppID, Server);
             var sku = Unique("SKU");
-            var id = await repo.InsertAsync(new Item { SKU = sku, Name = "Item " + sku, Cost = 12 });
+            var id = await repo.InsertAsync(new Item { SKU = sku, Name = "Item " + sku, Cost = 12.50m });
             var item = await repo.GetAsync(id);
             Assert.Equal(sku, item.SKU);
-            Assert.Equal(12, item.Cost);
+            Assert.Equal(12.50m, item.Cost);
             Assert.Equal(id.ToString(), (await repo.GetAsync(name: "Item " + sku)).ID);
             Assert.Equal(id.ToString(), (await repo.GetAsync(sku: sku)).ID);
-            Assert.Contains(await repo.GetListAsync(), i => i.ID == id && i.SKU == sku);
+            Assert.Contains(await repo.GetListAsync(), i => i.ID == id && i.SKU == sku && i.Cost == 12.50m);
             await repo.DeleteAsync(id);
             await AssertGone(() => repo.GetAsync(id));
         }
