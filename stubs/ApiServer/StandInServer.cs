@@ -113,8 +113,7 @@ namespace ApiServer
                     return Page(records.Where(r => _printed.Contains(r)), query["skip"]);
                 case "GET ":
                     var keys = query.Keys.Where(LookupFields.ContainsKey).ToList();
-                    return Envelope(true, null, records.FirstOrDefault(r => keys.Count > 0 && keys.All(k =>
-                        string.Equals((string)r[LookupFields[k]], query[k], StringComparison.OrdinalIgnoreCase))));
+                    return Envelope(true, null, records.FirstOrDefault(r => keys.Count > 0 && keys.All(k => Matches(r, LookupFields[k], query[k]))));
                 case "POST ":
                     var record = JsonConvert.DeserializeObject<JObject>(new StreamReader(request.InputStream).ReadToEnd(), ReadSettings);
                     var id = Guid.NewGuid();
@@ -142,8 +141,14 @@ namespace ApiServer
         static JObject Find(List<JObject> records, Dictionary<string, string> query)
         {
             query.TryGetValue("id", out var id);
-            var found = records.FirstOrDefault(r => string.Equals((string)r["ID"], id, StringComparison.OrdinalIgnoreCase));
+            var found = records.FirstOrDefault(r => Matches(r, "ID", id));
             return found ?? throw new KeyNotFoundException("Documento no existe");
+        }
+
+        // A record's field matches a query value as text, ignoring case.
+        static bool Matches(JObject record, string field, string value)
+        {
+            return string.Equals((string)record[field], value, StringComparison.OrdinalIgnoreCase);
         }
 
         static object Envelope(bool success, string message, object data)

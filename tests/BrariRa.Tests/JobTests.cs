@@ -143,11 +143,7 @@ namespace BrariRa.Tests
         {
             var repo = new CashInvoicesRepository(Email, Password, Company, Role, AppID, Server);
             var id = await repo.InsertAsync(new CashInvoice { DocID = Unique("CI"), DocDate = DateTime.Today });
-            Assert.Contains(await repo.GetUnPrintedListAsync(), d => d.ID == id);
-            Assert.DoesNotContain(await repo.GetPrintedListAsync(), d => d.ID == id);
-            await repo.MarkPrintedAsync(id);
-            Assert.Contains(await repo.GetPrintedListAsync(), d => d.ID == id);
-            Assert.DoesNotContain(await repo.GetUnPrintedListAsync(), d => d.ID == id);
+            await AssertPrintQueue(id, d => d.ID, () => repo.GetUnPrintedListAsync(), () => repo.GetPrintedListAsync(), repo.MarkPrintedAsync);
             await repo.DeleteAsync(id);
         }
 
@@ -176,11 +172,7 @@ namespace BrariRa.Tests
         {
             var repo = new CashReturnsRepository(Email, Password, Company, Role, AppID, Server);
             var id = await repo.InsertAsync(new CashReturn { DocID = Unique("CR"), DocDate = DateTime.Today });
-            Assert.Contains(await repo.GetUnPrintedListAsync(), d => d.ID == id);
-            Assert.DoesNotContain(await repo.GetPrintedListAsync(), d => d.ID == id);
-            await repo.MarkPrintedAsync(id);
-            Assert.Contains(await repo.GetPrintedListAsync(), d => d.ID == id);
-            Assert.DoesNotContain(await repo.GetUnPrintedListAsync(), d => d.ID == id);
+            await AssertPrintQueue(id, d => d.ID, () => repo.GetUnPrintedListAsync(), () => repo.GetPrintedListAsync(), repo.MarkPrintedAsync);
             await repo.DeleteAsync(id);
         }
 
@@ -202,11 +194,7 @@ namespace BrariRa.Tests
         {
             var repo = new CreditInvoicesRepository(Email, Password, Company, Role, AppID, Server);
             var id = await repo.InsertAsync(new CreditInvoice { DocID = Unique("FC"), DocDate = DateTime.Today });
-            Assert.Contains(await repo.GetUnPrintedListAsync(), d => d.ID == id);
-            Assert.DoesNotContain(await repo.GetPrintedListAsync(), d => d.ID == id);
-            await repo.MarkPrintedAsync(id);
-            Assert.Contains(await repo.GetPrintedListAsync(), d => d.ID == id);
-            Assert.DoesNotContain(await repo.GetUnPrintedListAsync(), d => d.ID == id);
+            await AssertPrintQueue(id, d => d.ID, () => repo.GetUnPrintedListAsync(), () => repo.GetPrintedListAsync(), repo.MarkPrintedAsync);
             await repo.DeleteAsync(id);
         }
 
@@ -228,11 +216,7 @@ namespace BrariRa.Tests
         {
             var repo = new CustomerCreditNotesRepository(Email, Password, Company, Role, AppID, Server);
             var id = await repo.InsertAsync(new CustomerCreditNote { DocID = Unique("NC"), DocDate = DateTime.Today });
-            Assert.Contains(await repo.GetUnPrintedListAsync(), d => d.ID == id);
-            Assert.DoesNotContain(await repo.GetPrintedListAsync(), d => d.ID == id);
-            await repo.MarkPrintedAsync(id);
-            Assert.Contains(await repo.GetPrintedListAsync(), d => d.ID == id);
-            Assert.DoesNotContain(await repo.GetUnPrintedListAsync(), d => d.ID == id);
+            await AssertPrintQueue(id, d => d.ID, () => repo.GetUnPrintedListAsync(), () => repo.GetPrintedListAsync(), repo.MarkPrintedAsync);
             await repo.DeleteAsync(id);
         }
 
@@ -271,6 +255,20 @@ namespace BrariRa.Tests
             Assert.Equal(id, (await repo.GetAsync(DocID: docID)).ID);
             await repo.DeleteAsync(id);
             await AssertGone(() => repo.GetAsync(id));
+        }
+
+        /// <summary>
+        /// A new document stands in the unprinted list and not the printed one, and after
+        /// MarkPrinted the other way round.
+        /// </summary>
+        static async Task AssertPrintQueue<T>(Guid id, Func<T, Guid> idOf, Func<Task<List<T>>> unprinted,
+            Func<Task<List<T>>> printed, Func<Guid, Task> markPrinted)
+        {
+            Assert.Contains(await unprinted(), d => idOf(d) == id);
+            Assert.DoesNotContain(await printed(), d => idOf(d) == id);
+            await markPrinted(id);
+            Assert.Contains(await printed(), d => idOf(d) == id);
+            Assert.DoesNotContain(await unprinted(), d => idOf(d) == id);
         }
     }
 }
