@@ -35,17 +35,17 @@ namespace BrariRa.Repositories
         {
             _email = email;
             _password = password;
-            _company = company;
-            _role = role;
+            _company = Uri.EscapeDataString(company);
+            _role = Uri.EscapeDataString(role);
             _appid = appid;
             _server = server;
             // The base ends in "api/", so each path is appended directly with no leading slash.
             if (_server == ServerEnum.Development)
                 _apiBase = "http://localhost:16414/api/";
             else if (_server == ServerEnum.Staging)
-                _apiBase = "http://staging.cloudapi.example/api/";
+                _apiBase = "https://staging.cloudapi.example/api/";
             else if (_server == ServerEnum.Beta)
-                _apiBase = "http://beta.cloudapi.example/api/";
+                _apiBase = "https://beta.cloudapi.example/api/";
             else
                 _apiBase = "https://www.cloudapi.example/api/";
         }
@@ -240,8 +240,7 @@ namespace BrariRa.Repositories
         public async Task DeleteAsync(Guid ID)
         {
             var client = new HttpClient();
-            var url = string.Format(@"{0}CashInvoices/?company={1}&role={2}&appid={3}
-                &id={4}",
+            var url = string.Format(@"{0}CashInvoices/?company={1}&role={2}&appid={3}&id={4}",
                 _apiBase, _company, _role, _appid, ID);
             client.DefaultRequestHeaders.Authorization =
                 new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
@@ -260,8 +259,7 @@ namespace BrariRa.Repositories
         public async Task MarkPrintedAsync(Guid ID)
         {
             var client = new HttpClient();
-            var url = string.Format(@"{0}CashInvoices/MarkPrinted/?company={1}&role={2}&appid={3}
-                &id={4}",
+            var url = string.Format(@"{0}CashInvoices/MarkPrinted/?company={1}&role={2}&appid={3}&id={4}",
                 _apiBase, _company, _role, _appid, ID);
             client.DefaultRequestHeaders.Authorization =
                 new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));

@@ -26,15 +26,15 @@ namespace BrariRa.Repositories
         public CashReturnsRepository(string email, string password,string company,string role,Guid appid,ServerEnum server=ServerEnum.Production)
         {
 			_email=email; _password=password;
-			_company = company;
-			_role = role;
+			_company = Uri.EscapeDataString(company);
+			_role = Uri.EscapeDataString(role);
 			_appid = appid;
 			_server = server;
 			// Any server value other than Development, Staging or Beta, including Production and
 			// the default, resolves to the production base address.
 			if (_server==ServerEnum.Development) _apiBase= "http://localhost:16414/api/";
-			else if (_server==ServerEnum.Staging) _apiBase= "http://staging.api-host.example/api/";
-			else if (_server==ServerEnum.Beta) _apiBase= "http://beta.api-host.example/api/";
+			else if (_server==ServerEnum.Staging) _apiBase= "https://staging.api-host.example/api/";
+			else if (_server==ServerEnum.Beta) _apiBase= "https://beta.api-host.example/api/";
 			else  _apiBase= "https://www.api-host.example/api/";
 		}
 
@@ -202,8 +202,7 @@ namespace BrariRa.Repositories
 		public async Task DeleteAsync(Guid ID)
 		{
 			HttpClient client = new HttpClient();
-			string url = $@"{_apiBase}CashReturns/?company={_company}&role={ _role}&appid={_appid}
-                &id={ID}";
+			string url = $@"{_apiBase}CashReturns/?company={_company}&role={ _role}&appid={_appid}&id={ID}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.DeleteAsync(url);
 			string apiResponseString = await response.Content.ReadAsStringAsync();
@@ -217,8 +216,7 @@ namespace BrariRa.Repositories
 		public async Task MarkPrintedAsync(Guid ID)
 		{
 			HttpClient client = new HttpClient();
-			string url = $@"{_apiBase}CashReturns/MarkPrinted/?company={_company}&role={ _role}&appid={_appid}
-                &id={ID}";
+			string url = $@"{_apiBase}CashReturns/MarkPrinted/?company={_company}&role={ _role}&appid={_appid}&id={ID}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.PostAsync(url,null);
 			string apiResponseString = await response.Content.ReadAsStringAsync();

@@ -31,16 +31,16 @@ namespace BrariRa.Repositories
         {
             _email = email;
             _password = password;
-            _company = company;
-            _role = role;
+            _company = Uri.EscapeDataString(company);
+            _role = Uri.EscapeDataString(role);
             _appid = appid;
             _server = server;
             if (_server == ServerEnum.Development)
                 _apiBase = "http://localhost:16414/api/";
             else if (_server == ServerEnum.Staging)
-                _apiBase = "http://staging.cloudapi.example/api/";
+                _apiBase = "https://staging.cloudapi.example/api/";
             else if (_server == ServerEnum.Beta)
-                _apiBase = "http://beta.cloudapi.example/api/";
+                _apiBase = "https://beta.cloudapi.example/api/";
             else
                 _apiBase = "https://www.cloudapi.example/api/";
         }

@@ -39,23 +39,23 @@ namespace BrariRa.Repositories
         {
             _email = email;
             _password = password;
-            _company = company;
-            _role = role;
+            _company = Uri.EscapeDataString(company);
+            _role = Uri.EscapeDataString(role);
             _appid = appid;
             _server = server;
 
-            // Only the production base uses https. The other three bases send the Basic
-            // credentials over plain http.
+            // Only the development base on localhost uses plain http. The others send the Basic
+            // credentials over https.
             if (_server == ServerEnum.Development)
                 _apiBase = @"http://localhost:16414/api/";
             else
 
             if (_server == ServerEnum.Staging)
-                _apiBase = @"http://staging.erpservice.example/api/";
+                _apiBase = @"https://staging.erpservice.example/api/";
             else
 
             if (_server == ServerEnum.Beta)
-                _apiBase = @"http://beta.erpservice.example/api/";
+                _apiBase = @"https://beta.erpservice.example/api/";
             else
                 _apiBase = @"https://www.erpservice.example/api/";
         }
@@ -70,8 +70,8 @@ namespace BrariRa.Repositories
         {
             HttpClient client = new HttpClient();
 
-            // company and role are inserted without URL encoding. A value containing '&', '=' or
-            // '#' will change the query string.
+            // company and role were URI-escaped in the constructor, so '&', '=' or '#' in them
+            // can't change the query string.
             string url = string.Format(@"{0}CustomerCreditNotes?skip={1}&company={2}&role={3}&appid={4}", _apiBase, skip, _company, _role, _appid);
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));

@@ -28,8 +28,8 @@ namespace BrariRa.Repositories
         {
             _email = email;
             _password = password;
-            _company = company;
-            _role = role;
+            _company = Uri.EscapeDataString(company);
+            _role = Uri.EscapeDataString(role);
             _appid = appid;
             _server = server;
 
@@ -38,9 +38,9 @@ namespace BrariRa.Repositories
             if (_server == Config.ServerEnum.Development)
                 _apiBase = "http://localhost:16414/api/";
             else if (_server == Config.ServerEnum.Staging)
-                _apiBase = "http://api-staging.example/api/";
+                _apiBase = "https://api-staging.example/api/";
             else if (_server == Config.ServerEnum.Beta)
-                _apiBase = "http://api-beta.example/api/";
+                _apiBase = "https://api-beta.example/api/";
             else
                 _apiBase = "https://www.tortalia.net/api/";
         }
@@ -176,9 +176,8 @@ namespace BrariRa.Repositories
             // Trasnform string format of the list to an actual list of type T in the program
             Models.Customer doc = JsonConvert.DeserializeObject<Models.Customer>(invoicesString);
 
-            // Name and email are escaped with Uri.EscapeDataString before being appended. Company
-            // and role are placed in the URL unescaped, so characters like '&' in them would split
-            // the query.
+            // Name and email are escaped with Uri.EscapeDataString before being appended, as company
+            // and role were in the constructor.
             return doc;
         }
 

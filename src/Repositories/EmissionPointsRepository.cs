@@ -26,17 +26,17 @@ namespace BrariRa.Repositories
         {
             _email = email;
             _password = password;
-            _company = company;
-            _role = role;
+            _company = Uri.EscapeDataString(company);
+            _role = Uri.EscapeDataString(role);
             _appid = appid;
             _server = server;
 
             if (_server == ServerEnum.Development)
                 _apiBase = "http://localhost:16414/api/";
             else if (_server == ServerEnum.Staging)
-                _apiBase = "http://staging.erp-api.example/api/";
+                _apiBase = "https://staging.erp-api.example/api/";
             else if (_server == ServerEnum.Beta)
-                _apiBase = "http://beta.erp-api.example/api/";
+                _apiBase = "https://beta.erp-api.example/api/";
             else
                 _apiBase = "https://www.erp-api.example/api/";
         }
@@ -70,7 +70,7 @@ namespace BrariRa.Repositories
             return list;
         }
 
-        public async Task<Item> GetAsync(Guid? ID = null)
+        public async Task<EmissionPoint> GetAsync(Guid? ID = null)
         {
 
             var client = new System.Net.Http.HttpClient();
@@ -101,7 +101,7 @@ namespace BrariRa.Repositories
                 throw new Exception("Documento no existe");
 
             var invoicesString = returnedMsg.data.ToString();
-            var doc = JsonConvert.DeserializeObject<Item>(invoicesString);
+            var doc = JsonConvert.DeserializeObject<EmissionPoint>(invoicesString);
             return doc;
         }
 

@@ -25,15 +25,15 @@ namespace BrariRa.Repositories
 		public ServicesRepository(string email, string password, string company, string role, Guid appid, ServerEnum server = ServerEnum.Production)
 		{
 			_email = email; _password = password;
-			_company = company;
-			_role = role;
+			_company = Uri.EscapeDataString(company);
+			_role = Uri.EscapeDataString(role);
 			_appid = appid;
 			_server = server;
 			// Values other than Development, Staging and Beta fall through to the production base
 			// address.
 			if (_server == ServerEnum.Development) _apiBase = "http://localhost:16414/api/";
-			else if (_server == ServerEnum.Staging) _apiBase = "http://staging.api-host.example/api/";
-			else if (_server == ServerEnum.Beta) _apiBase = "http://beta.api-host.example/api/";
+			else if (_server == ServerEnum.Staging) _apiBase = "https://staging.api-host.example/api/";
+			else if (_server == ServerEnum.Beta) _apiBase = "https://beta.api-host.example/api/";
 			else _apiBase = "https://www.api-host.example/api/";
 		}
 

@@ -33,17 +33,17 @@ namespace BrariRa.Repositories
         {
             _email = email;
             _password = password;
-            _company = company;
-            _role = role;
+            _company = Uri.EscapeDataString(company);
+            _role = Uri.EscapeDataString(role);
             _appid = appid;
             _server = server;
 
             if (_server == Config.ServerEnum.Development)
                 _apiBase = "http://localhost:16414/api/";
             else if (_server == Config.ServerEnum.Staging)
-                _apiBase = "http://api-staging.example/api/";
+                _apiBase = "https://api-staging.example/api/";
             else if (_server == Config.ServerEnum.Beta)
-                _apiBase = "http://api-beta.example/api/";
+                _apiBase = "https://api-beta.example/api/";
             else
                 _apiBase = "https://www.tortalia.net/api/";
         }

@@ -24,17 +24,17 @@ namespace BrariRa.Repositories
         {
             _email = email;
             _password = password;
-            _company = company;
-            _role = role;
+            _company = Uri.EscapeDataString(company);
+            _role = Uri.EscapeDataString(role);
             _appid = appid;
             _server = server;
 
             if (_server == ServerEnum.Development)
                 _apiBase = "http://localhost:16414/api/";
             else if (_server == ServerEnum.Staging)
-                _apiBase = "http://staging.erp-api.example/api/";
+                _apiBase = "https://staging.erp-api.example/api/";
             else if (_server == ServerEnum.Beta)
-                _apiBase = "http://beta.erp-api.example/api/";
+                _apiBase = "https://beta.erp-api.example/api/";
             else
                 _apiBase = "https://www.erp-api.example/api/";
         }

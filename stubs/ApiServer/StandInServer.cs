@@ -101,7 +101,9 @@ namespace ApiServer
             if (!_records.TryGetValue(path[1], out var records))
                 _records[path[1]] = records = new List<JObject>();
             var query = request.QueryString.AllKeys.Where(k => k != null)
-                .ToDictionary(k => k, k => request.QueryString[k].Trim(), StringComparer.OrdinalIgnoreCase);
+                .ToDictionary(k => k, k => request.QueryString[k], StringComparer.OrdinalIgnoreCase);
+            if (!query.TryGetValue("appid", out var appid) || !Guid.TryParse(appid, out var app) || app.ToString() != appid)
+                return Envelope(false, "appid no válido", null);
 
             switch (request.HttpMethod + " " + action.ToLowerInvariant())
             {

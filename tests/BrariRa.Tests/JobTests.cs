@@ -39,7 +39,7 @@ namespace BrariRa.Tests
         [Fact]
         public async Task Customers()
         {
-            var repo = new CustomersRepository(Email, Password, Company, Role, AppID, Server);
+            var repo = new CustomersRepository(Email, Password, "Ventas & Cía #1", Role, AppID, Server);
             var name = Unique("Customer");
             var id = await repo.InsertAsync(new Customer { Name = name, EMail = name + "@example.com" });
             Assert.Equal(name, (await repo.GetAsync(id)).Name);
@@ -100,7 +100,9 @@ namespace BrariRa.Tests
             var repo = new SubsidiariesRepository(Email, Password, Company, Role, AppID, Server);
             var name = Unique("Branch");
             var id = await repo.InsertAsync(new Subsidiary { Name = name });
-            Assert.Equal(name, (await repo.GetAsync(id)).Name);
+            Subsidiary subsidiary = await repo.GetAsync(id);
+            Assert.Equal(id, subsidiary.ID);
+            Assert.Equal(name, subsidiary.Name);
             Assert.Contains(await repo.GetListAsync(), s => s.ID == id && s.Name == name);
             await repo.DeleteAsync(id);
             await AssertGone(() => repo.GetAsync(id));
@@ -112,7 +114,9 @@ namespace BrariRa.Tests
             var repo = new EmissionPointsRepository(Email, Password, Company, Role, AppID, Server);
             var name = Unique("Point");
             var id = await repo.InsertAsync(new EmissionPoint { Name = name });
-            Assert.Equal(name, (await repo.GetAsync(id)).Name);
+            EmissionPoint point = await repo.GetAsync(id);
+            Assert.Equal(id, point.ID);
+            Assert.Equal(name, point.Name);
             Assert.Contains(await repo.GetListAsync(), p => p.ID == id && p.Name == name);
             await repo.DeleteAsync(id);
             await AssertGone(() => repo.GetAsync(id));

@@ -49,7 +49,7 @@ namespace BrariRa.Tests
             using var client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic",
                 Convert.ToBase64String(Encoding.UTF8.GetBytes(Email + ":" + Password)));
-            var response = await client.PostAsync(StandInServer.Prefix + "api/" + resource,
+            var response = await client.PostAsync(StandInServer.Prefix + "api/" + resource + "?appid=" + AppID,
                 new StringContent(JsonConvert.SerializeObject(record), Encoding.UTF8, "application/json"));
             var envelope = JsonConvert.DeserializeObject<ApiResponse>(await response.Content.ReadAsStringAsync());
             return Guid.Parse(envelope.data.ToString());
