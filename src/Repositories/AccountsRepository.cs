@@ -52,7 +52,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<Account>> GetListAsync(int skip = 0)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}Accounts?skip={1}&company={2}&role={3}&appid={4}", 
                 _apiBase, skip, _company, _role, _appid);
             client.DefaultRequestHeaders.Authorization =
@@ -80,7 +80,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<Account> GetAsync(Guid ID)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format(@"{0}Accounts?company={1}&role={2}&appid={3}&id={4}",
                 _apiBase, _company, _role, _appid, ID);
             client.DefaultRequestHeaders.Authorization =
@@ -110,7 +110,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<Guid> InsertAsync(Account record)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}Accounts?company={1}&role={2}&appid={3}",
                 _apiBase, _company, _role, _appid);
             client.DefaultRequestHeaders.Authorization =
@@ -142,7 +142,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task DeleteAsync(Guid ID)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}Accounts/?company={1}&role={2}&appid={3}&id={4}",
                 _apiBase, _company, _role, _appid, ID);
             client.DefaultRequestHeaders.Authorization =

@@ -56,7 +56,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<CashInvoiceFromList>> GetListAsync(int skip = 0)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}CashInvoices?skip={1}&company={2}&role={3}&appid={4}", 
                 _apiBase, skip, _company, _role, _appid);
             client.DefaultRequestHeaders.Authorization =
@@ -91,7 +91,7 @@ namespace BrariRa.Repositories
             DateTime? DateFrom = null, DateTime? DateTo = null,
             int skip = 0)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}CashInvoices/Unprinted?skip={1}&company={2}&role={3}&appid={4}",
                 _apiBase, skip, _company, _role, _appid);
                 
@@ -133,7 +133,7 @@ namespace BrariRa.Repositories
             DateTime? DateFrom = null, DateTime? DateTo = null,
             int skip = 0)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}CashInvoices/Printed?skip={1}&company={2}&role={3}&appid={4}",
                 _apiBase, skip, _company, _role, _appid);
             
@@ -170,13 +170,13 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<CashInvoice> GetAsync(Guid? ID = null, string DocID = null)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}{1}?company={2}&role={3}&appid={4}",
                 _apiBase, BASE_URL, _company, _role, _appid);
             if (ID != null)
                 url += string.Format("&ID={0}", ID);
             if (DocID != null)
-                url += string.Format("&DocID={0}", DocID);
+                url += string.Format("&DocID={0}", Uri.EscapeDataString(DocID));
             
             client.DefaultRequestHeaders.Authorization =
                 new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
@@ -207,7 +207,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<Guid> InsertAsync(CashInvoice record)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}CashInvoices?company={1}&role={2}&appid={3}",
                 _apiBase, _company, _role, _appid);
             client.DefaultRequestHeaders.Authorization =
@@ -239,7 +239,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task DeleteAsync(Guid ID)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format(@"{0}CashInvoices/?company={1}&role={2}&appid={3}&id={4}",
                 _apiBase, _company, _role, _appid, ID);
             client.DefaultRequestHeaders.Authorization =
@@ -258,7 +258,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task MarkPrintedAsync(Guid ID)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format(@"{0}CashInvoices/MarkPrinted/?company={1}&role={2}&appid={3}&id={4}",
                 _apiBase, _company, _role, _appid, ID);
             client.DefaultRequestHeaders.Authorization =

@@ -51,7 +51,7 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task<List<CashReturnFromList>> GetListAsync(int skip=0)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $"{_apiBase}CashReturns?skip={skip}&company={ _company}&role={ _role}&appid={_appid}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.GetAsync(url);
@@ -80,7 +80,7 @@ namespace BrariRa.Repositories
 		public async Task<List<CashReturnFromList>> GetUnPrintedListAsync(Guid? LocationID=null, DateTime? DateFrom=null, DateTime? DateTo=null, int skip=0)
 		{
 			
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $"{_apiBase}CashReturns/Unprinted?skip={skip}&company={ _company}&role={ _role}&appid={_appid}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.GetAsync(url);
@@ -113,7 +113,7 @@ namespace BrariRa.Repositories
 		public async Task<List<CashReturnFromList>> GetPrintedListAsync(Guid? LocationID = null, DateTime? DateFrom = null, DateTime? DateTo = null, int skip = 0)
 		{
 
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $"{_apiBase}CashReturns/Printed?skip={skip}&company={ _company}&role={ _role}&appid={_appid}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.GetAsync(url);
@@ -143,11 +143,11 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task<CashReturn> GetAsync(Guid? ID = null, string DocID = null)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $"{_apiBase}{BASE_URL}?company={ _company}&role={ _role}&appid={_appid}";
 			if (ID.HasValue) url += $"&ID={ID}";
-			// DocID is appended as given, without escaping.
-			if (DocID != null) url += $"&DocID={DocID}";
+			// DocID is URI-escaped because it is free text.
+			if (DocID != null) url += $"&DocID={Uri.EscapeDataString(DocID)}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.GetAsync(url);
 			if (response.StatusCode != System.Net.HttpStatusCode.OK)
@@ -173,7 +173,7 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task<Guid> InsertAsync(CashReturn record)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $"{_apiBase}CashReturns?company={_company}&role={ _role}&appid={_appid}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			string jsonString = JsonConvert.SerializeObject(record);
@@ -201,7 +201,7 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task DeleteAsync(Guid ID)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $@"{_apiBase}CashReturns/?company={_company}&role={ _role}&appid={_appid}&id={ID}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.DeleteAsync(url);
@@ -215,7 +215,7 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task MarkPrintedAsync(Guid ID)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $@"{_apiBase}CashReturns/MarkPrinted/?company={_company}&role={ _role}&appid={_appid}&id={ID}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.PostAsync(url,null);

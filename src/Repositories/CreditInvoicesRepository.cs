@@ -65,7 +65,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<CreditInvoiceFromList>> GetListAsync(int skip = 0)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             // company and role were URI-escaped in the constructor.
             string url = string.Format(@"{0}CreditInvoices?skip={1}&company={2}&role={3}&appid={4}", _apiBase, skip, _company, _role, _appid);
@@ -108,7 +108,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<CreditInvoiceFromList>> GetUnPrintedListAsync(Guid? LocationID = null, DateTime? DateFrom = null, DateTime? DateTo = null, int skip = 0)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CreditInvoices/Unprinted?skip={1}&company={2}&role={3}&appid={4}", _apiBase, skip, _company, _role, _appid);
 
@@ -156,7 +156,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<CreditInvoiceFromList>> GetPrintedListAsync(Guid? LocationID = null, DateTime? DateFrom = null, DateTime? DateTo = null, int skip = 0)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CreditInvoices/Printed?skip={1}&company={2}&role={3}&appid={4}", _apiBase, skip, _company, _role, _appid);
 
@@ -201,16 +201,15 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<CreditInvoice> GetAsync(Guid? ID = null, string DocID = null)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}{1}?company={2}&role={3}&appid={4}", _apiBase, BASE_URL, _company, _role, _appid);
 
             if (ID != null)
                 url += string.Format(@"&ID={0}", ID);
-            // DocID is appended without encoding, so reserved characters in it will alter the
-            // query.
+            // DocID is URI-escaped, so reserved characters in it can't alter the query.
             if (DocID != null)
-                url += string.Format(@"&DocID={0}", DocID);
+                url += string.Format(@"&DocID={0}", Uri.EscapeDataString(DocID));
 
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
@@ -248,7 +247,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<Guid> InsertAsync(CreditInvoice record)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CreditInvoices?company={1}&role={2}&appid={3}", _apiBase, _company, _role, _appid);
 
@@ -289,7 +288,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task DeleteAsync(Guid ID)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CreditInvoices/?company={1}&role={2}&appid={3}&id={4}", _apiBase, _company, _role, _appid, ID);
 
@@ -312,7 +311,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task MarkPrintedAsync(Guid ID)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CreditInvoices/MarkPrinted/?company={1}&role={2}&appid={3}&id={4}", _apiBase, _company, _role, _appid, ID);
 

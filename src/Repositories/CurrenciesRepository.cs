@@ -51,7 +51,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<Currency>> GetListAsync(int skip = 0)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var url = string.Format("{0}Currencies?skip={1}&company={2}&role={3}&appid={4}", 
                 _apiBase, skip, _company, _role, _appid);
             client.DefaultRequestHeaders.Authorization =

@@ -55,7 +55,7 @@ namespace BrariRa.Repositories
 
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -104,12 +104,12 @@ namespace BrariRa.Repositories
         }
 
         /// <summary>
-        /// The ID and DocID filters are optional. DocID is placed in the URL without escaping.
+        /// The ID and DocID filters are optional. DocID is URI-escaped.
         /// </summary>
         public async Task<Models.CustomerCreditApplication> GetAsync(Guid? ID = null, string DocID = null)
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -124,7 +124,7 @@ namespace BrariRa.Repositories
             // Append DocID to the request string if it was specified
 
             if (DocID != null)
-                url += string.Format("&DocID={0}", DocID);
+                url += string.Format("&DocID={0}", Uri.EscapeDataString(DocID));
 
             /// Setup the authorization header for the client, Basic followed by the credentials in base 64
 
@@ -181,7 +181,7 @@ namespace BrariRa.Repositories
 
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 

@@ -68,7 +68,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<CustomerCreditNoteFromList>> GetListAsync(int skip = 0)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             // company and role were URI-escaped in the constructor, so '&', '=' or '#' in them
             // can't change the query string.
@@ -113,7 +113,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<CustomerCreditNoteFromList>> GetUnPrintedListAsync(Guid? LocationID = null, DateTime? DateFrom = null, DateTime? DateTo = null, int skip = 0)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CustomerCreditNotes/Unprinted?skip={1}&company={2}&role={3}&appid={4}", _apiBase, skip, _company, _role, _appid);
 
@@ -161,7 +161,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<List<CustomerCreditNoteFromList>> GetPrintedListAsync(Guid? LocationID = null, DateTime? DateFrom = null, DateTime? DateTo = null, int skip = 0)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CustomerCreditNotes/Printed?skip={1}&company={2}&role={3}&appid={4}", _apiBase, skip, _company, _role, _appid);
 
@@ -207,16 +207,16 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<CustomerCreditNote> GetAsync(Guid? ID = null, string DocID = null)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}{1}?company={2}&role={3}&appid={4}", _apiBase, BASE_URL, _company, _role, _appid);
 
             if (ID != null)
                 url += string.Format(@"&ID={0}", ID);
-            // DocID is appended without encoding, so characters that are reserved in a query
-            // string will alter the request.
+            // DocID is URI-escaped, so characters that are reserved in a query string can't
+            // alter the request.
             if (DocID != null)
-                url += string.Format(@"&DocID={0}", DocID);
+                url += string.Format(@"&DocID={0}", Uri.EscapeDataString(DocID));
 
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
@@ -255,7 +255,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task<Guid> InsertAsync(CustomerCreditNote record)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CustomerCreditNotes?company={1}&role={2}&appid={3}", _apiBase, _company, _role, _appid);
 
@@ -296,7 +296,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task DeleteAsync(Guid ID)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CustomerCreditNotes/?company={1}&role={2}&appid={3}&id={4}", _apiBase, _company, _role, _appid, ID);
 
@@ -319,7 +319,7 @@ namespace BrariRa.Repositories
         /// </summary>
         public async Task MarkPrintedAsync(Guid ID)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = string.Format(@"{0}CustomerCreditNotes/MarkPrinted/?company={1}&role={2}&appid={3}&id={4}", _apiBase, _company, _role, _appid, ID);
 

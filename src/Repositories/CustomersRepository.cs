@@ -54,7 +54,7 @@ namespace BrariRa.Repositories
 
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -111,7 +111,7 @@ namespace BrariRa.Repositories
         public async Task<Models.Customer> GetAsync(Guid? ID = null, string name = null, string email = null)
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -190,7 +190,7 @@ namespace BrariRa.Repositories
 
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -251,7 +251,7 @@ namespace BrariRa.Repositories
 
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 

@@ -44,7 +44,7 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task<List<ItemFromList>> GetListAsync(int skip = 0)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $"{_apiBase}Services?skip={skip}&company={ _company}&role={ _role}&appid={_appid}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.GetAsync(url);
@@ -70,7 +70,7 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task<Item> GetAsync(Guid? ID = null, string name = null, string sku=null)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $"{_apiBase}Services?company={ _company}&role={ _role}&appid={_appid}";
 			if (ID.HasValue) url += $"&id={ID}";
 			if (name != null) url += $"&name={Uri.EscapeDataString(name)}";
@@ -101,7 +101,7 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task<Guid> InsertAsync(Item record)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $"{_apiBase}Services?company={_company}&role={ _role}&appid={_appid}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			string jsonString = JsonConvert.SerializeObject(record);
@@ -129,7 +129,7 @@ namespace BrariRa.Repositories
 		/// </summary>
 		public async Task DeleteAsync(Guid ID)
 		{
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			string url = $@"{_apiBase}Services/?company={_company}&role={ _role}&appid={_appid}&id={ID}";
 			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", GetAuthHeader(_email, _password));
 			HttpResponseMessage response = await client.DeleteAsync(url);

@@ -44,7 +44,7 @@ namespace BrariRa.Repositories
         public async Task<List<Subsidiary>> GetListAsync(int skip = 0)
         {
 
-            var client = new System.Net.Http.HttpClient();
+            using var client = new System.Net.Http.HttpClient();
             var url = $"{_apiBase}Subsidiaries?skip={skip}&company={_company}&role={_role}&appid={_appid}";
             client.DefaultRequestHeaders.Authorization =
                         new AuthenticationHeaderValue("Basic",
@@ -73,7 +73,7 @@ namespace BrariRa.Repositories
         public async Task<Subsidiary> GetAsync(Guid? ID = null)
         {
 
-            var client = new System.Net.Http.HttpClient();
+            using var client = new System.Net.Http.HttpClient();
             
             var url = $"{_apiBase}{BASE_URL}?company={_company}&role={_role}&appid={_appid}";
             if (ID.HasValue)
@@ -107,7 +107,7 @@ namespace BrariRa.Repositories
 
         public async Task<Guid> InsertAsync(Subsidiary record)
         {
-            var client = new System.Net.Http.HttpClient();
+            using var client = new System.Net.Http.HttpClient();
             var url = $"{_apiBase}{BASE_URL}?company={_company}&role={_role}&appid={_appid}";
             client.DefaultRequestHeaders.Authorization =
                         new AuthenticationHeaderValue("Basic",
@@ -140,7 +140,7 @@ namespace BrariRa.Repositories
         public async Task DeleteAsync(Guid ID)
         {
 
-            var client = new System.Net.Http.HttpClient();
+            using var client = new System.Net.Http.HttpClient();
             var url = $"{_apiBase}{BASE_URL}/?company={_company}&role={_role}&appid={_appid}&id={ID}";
             client.DefaultRequestHeaders.Authorization =
                         new AuthenticationHeaderValue("Basic",

@@ -48,12 +48,12 @@ namespace BrariRa.Repositories
         }
 
         /// <summary>
-        /// ID and DocID are optional and sent as "ID" and "DocID". DocID is not URL-escaped.
+        /// ID and DocID are optional and sent as "ID" and "DocID". DocID is URL-escaped.
         /// </summary>
         public async Task<Models.VendorBill> GetAsync(Guid? ID = null, string DocID = null)
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -68,7 +68,7 @@ namespace BrariRa.Repositories
             // Append DocID to the request string if it was specified
 
             if (DocID != null)
-                url += string.Format("&DocID={0}", DocID);
+                url += string.Format("&DocID={0}", Uri.EscapeDataString(DocID));
 
             /// Setup the authorization header for the client, Basic followed by the credentials in base 64
 
@@ -126,7 +126,7 @@ namespace BrariRa.Repositories
 
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -188,7 +188,7 @@ namespace BrariRa.Repositories
 
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 

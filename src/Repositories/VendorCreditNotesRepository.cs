@@ -49,13 +49,13 @@ namespace BrariRa.Repositories
         }
 
         /// <summary>
-        /// ID and DocID are optional query filters sent with capitalised names. DocID is appended
-        /// without escaping, so it must not contain '&amp;', '#' or spaces.
+        /// ID and DocID are optional query filters sent with capitalised names. DocID is
+        /// URI-escaped, so it may contain '&amp;', '#' or spaces.
         /// </summary>
         public async Task<Models.VendorCreditNote> GetAsync(Guid? ID = null, string DocID = null)
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -70,7 +70,7 @@ namespace BrariRa.Repositories
             // Append DocID to the request string if it was specified
 
             if (DocID != null)
-                url += string.Format("&DocID={0}", DocID);
+                url += string.Format("&DocID={0}", Uri.EscapeDataString(DocID));
 
             /// Setup the authorization header for the client, Basic followed by the credentials in base 64
 
@@ -125,7 +125,7 @@ namespace BrariRa.Repositories
         public async Task<Guid> InsertAsync(Models.VendorCreditNote record)
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 
@@ -187,7 +187,7 @@ namespace BrariRa.Repositories
         public async Task DeleteAsync(Guid ID)
         {
             /// Create object to store data from the API in a generic format
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             /// Add the required fields that the API will check, in this case company name, role and app product
 

@@ -42,7 +42,7 @@ namespace BrariRa.Repositories
         public async Task<List<VendorFromList>> GetListAsync(int skip = 0)
         {
 
-            var client = new System.Net.Http.HttpClient();
+            using var client = new System.Net.Http.HttpClient();
             var url = $"{_apiBase}Vendors?skip={skip}&company={_company}&role={_role}&appid={_appid}";
             client.DefaultRequestHeaders.Authorization =
                         new AuthenticationHeaderValue("Basic",
@@ -71,7 +71,7 @@ namespace BrariRa.Repositories
         public async Task<Vendor> GetAsync(Guid? ID = null, string name = null, string email = null)
         {
 
-            var client = new System.Net.Http.HttpClient();
+            using var client = new System.Net.Http.HttpClient();
             
             var url = $"{_apiBase}Vendors?company={_company}&role={_role}&appid={_appid}";
             if (ID.HasValue)
@@ -109,7 +109,7 @@ namespace BrariRa.Repositories
 
         public async Task<Guid> InsertAsync(Vendor record)
         {
-            var client = new System.Net.Http.HttpClient();
+            using var client = new System.Net.Http.HttpClient();
             var url = $"{_apiBase}Vendors?company={_company}&role={_role}&appid={_appid}";
             client.DefaultRequestHeaders.Authorization =
                         new AuthenticationHeaderValue("Basic",
@@ -142,7 +142,7 @@ namespace BrariRa.Repositories
         public async Task DeleteAsync(Guid ID)
         {
 
-            var client = new System.Net.Http.HttpClient();
+            using var client = new System.Net.Http.HttpClient();
             var url = $"{_apiBase}Vendors/?company={_company}&role={_role}&appid={_appid}&id={ID}";
             client.DefaultRequestHeaders.Authorization =
                         new AuthenticationHeaderValue("Basic",
