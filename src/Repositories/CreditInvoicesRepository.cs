@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json;
 
 using BrariRa.Models;
@@ -96,7 +95,7 @@ namespace BrariRa.Repositories
             // typed list.
             var invoicesString = returnedMsg.data.ToString();
 
-            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString); ;
+            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString);
 
             return list;
         }
@@ -132,7 +131,7 @@ namespace BrariRa.Repositories
 
             var invoicesString = returnedMsg.data.ToString();
 
-            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString); ;
+            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString);
 
 
 
@@ -180,7 +179,7 @@ namespace BrariRa.Repositories
 
             var invoicesString = returnedMsg.data.ToString();
 
-            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString); ;
+            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString);
 
 
 
@@ -236,7 +235,7 @@ namespace BrariRa.Repositories
                 throw new Exception("Documento no existe");
             var invoicesString = returnedMsg.data.ToString();
 
-            CreditInvoice doc = JsonConvert.DeserializeObject<CreditInvoice>(invoicesString); ;
+            CreditInvoice doc = JsonConvert.DeserializeObject<CreditInvoice>(invoicesString);
 
             return doc;
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json;
 
 using BrariRa.Models;
@@ -100,7 +99,7 @@ namespace BrariRa.Repositories
             // deserialized into the typed list.
             var invoicesString = returnedMsg.data.ToString();
 
-            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString); ;
+            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString);
 
             return list;
         }
@@ -137,7 +136,7 @@ namespace BrariRa.Repositories
 
             var invoicesString = returnedMsg.data.ToString();
 
-            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString); ;
+            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString);
 
 
 
@@ -185,7 +184,7 @@ namespace BrariRa.Repositories
 
             var invoicesString = returnedMsg.data.ToString();
 
-            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString); ;
+            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString);
 
 
 
@@ -243,7 +242,7 @@ namespace BrariRa.Repositories
                 throw new Exception("Documento no existe");
             var invoicesString = returnedMsg.data.ToString();
 
-            CustomerCreditNote doc = JsonConvert.DeserializeObject<CustomerCreditNote>(invoicesString); ;
+            CustomerCreditNote doc = JsonConvert.DeserializeObject<CustomerCreditNote>(invoicesString);
 
             return doc;
         }
