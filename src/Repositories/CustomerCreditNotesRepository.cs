@@ -47,13 +47,9 @@ namespace BrariRa.Repositories
             // credentials over https.
             if (_server == ServerEnum.Development)
                 _apiBase = @"http://localhost:16414/api/";
-            else
-
-            if (_server == ServerEnum.Staging)
+            else if (_server == ServerEnum.Staging)
                 _apiBase = @"https://staging.erpservice.example/api/";
-            else
-
-            if (_server == ServerEnum.Beta)
+            else if (_server == ServerEnum.Beta)
                 _apiBase = @"https://beta.erpservice.example/api/";
             else
                 _apiBase = @"https://www.erpservice.example/api/";
