@@ -69,8 +69,8 @@ namespace BrariRa.Repositories
             var returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
-            var invoicesString = returnedMsg.data.ToString();
-            var list = JsonConvert.DeserializeObject<List<Account>>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var list = JsonConvert.DeserializeObject<List<Account>>(dataString);
             return list;
         }
 
@@ -99,8 +99,8 @@ namespace BrariRa.Repositories
                 throw new Exception(returnedMsg.message);
             if (returnedMsg.data == null)
                 throw new Exception("Documento no existe");
-            var invoicesString = returnedMsg.data.ToString();
-            var doc = JsonConvert.DeserializeObject<Account>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var doc = JsonConvert.DeserializeObject<Account>(dataString);
             return doc;
         }
 

@@ -77,8 +77,8 @@ namespace BrariRa.Repositories
             var returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
-            var invoicesString = returnedMsg.data.ToString();
-            var list = JsonConvert.DeserializeObject<List<CashInvoiceFromList>>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var list = JsonConvert.DeserializeObject<List<CashInvoiceFromList>>(dataString);
             return list;
         }
 
@@ -109,8 +109,8 @@ namespace BrariRa.Repositories
             var returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
-            var invoicesString = returnedMsg.data.ToString();
-            var list = JsonConvert.DeserializeObject<List<CashInvoiceFromList>>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var list = JsonConvert.DeserializeObject<List<CashInvoiceFromList>>(dataString);
             // Each filter applies only when its argument is given. With none given, the whole page
             // is returned unchanged.
             if (LocationID != null)
@@ -151,9 +151,9 @@ namespace BrariRa.Repositories
             var returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            var list = JsonConvert.DeserializeObject<List<CashInvoiceFromList>>(invoicesString);
+            var list = JsonConvert.DeserializeObject<List<CashInvoiceFromList>>(dataString);
             if (LocationID != null)
                 list = list.Where(t => t.LocationID == LocationID.Value).ToList();
             if (DateFrom != null)
@@ -196,8 +196,8 @@ namespace BrariRa.Repositories
             // existe" instead of returning null.
             if (returnedMsg.data == null)
                 throw new Exception("Documento no existe");
-            var invoicesString = returnedMsg.data.ToString();
-            var doc = JsonConvert.DeserializeObject<CashInvoice>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var doc = JsonConvert.DeserializeObject<CashInvoice>(dataString);
             return doc;
         }
 

@@ -68,8 +68,8 @@ namespace BrariRa.Repositories
 			if (returnedMsg.success == false) throw new Exception(returnedMsg.message);
 			// The data payload is re-serialized to text so it can be deserialized into the typed
 			// list.
-			string invoicesString = returnedMsg.data.ToString();
-			List<CashReturnFromList> list = JsonConvert.DeserializeObject<List<CashReturnFromList>>(invoicesString);
+			string dataString = returnedMsg.data.ToString();
+			List<CashReturnFromList> list = JsonConvert.DeserializeObject<List<CashReturnFromList>>(dataString);
 			return list;
 		}
 		/// <summary>
@@ -95,8 +95,8 @@ namespace BrariRa.Repositories
 			string apiResponseString = await response.Content.ReadAsStringAsync();
 			ApiResponse returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
 			if (returnedMsg.success == false) throw new Exception(returnedMsg.message);
-			string invoicesString = returnedMsg.data.ToString();
-			List<CashReturnFromList> list = JsonConvert.DeserializeObject<List<CashReturnFromList>>(invoicesString);
+			string dataString = returnedMsg.data.ToString();
+			List<CashReturnFromList> list = JsonConvert.DeserializeObject<List<CashReturnFromList>>(dataString);
 			// Each filter is applied only when its argument has a value. With none given, the
 			// whole page is returned unchanged.
 			if (LocationID.HasValue) list = list.Where(t => t.LocationID == LocationID.Value).ToList();
@@ -128,8 +128,8 @@ namespace BrariRa.Repositories
 			string apiResponseString = await response.Content.ReadAsStringAsync();
 			ApiResponse returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
 			if (returnedMsg.success == false) throw new Exception(returnedMsg.message);
-			string invoicesString = returnedMsg.data.ToString();
-			List<CashReturnFromList> list = JsonConvert.DeserializeObject<List<CashReturnFromList>>(invoicesString);
+			string dataString = returnedMsg.data.ToString();
+			List<CashReturnFromList> list = JsonConvert.DeserializeObject<List<CashReturnFromList>>(dataString);
 			if (LocationID.HasValue) list = list.Where(t => t.LocationID == LocationID.Value).ToList();
 			if (DateFrom.HasValue) list = list.Where(t => t.DocDate >= DateFrom.Value).ToList();
 			if (DateTo.HasValue) list = list.Where(t => t.DocDate <= DateTo.Value).ToList();
@@ -164,8 +164,8 @@ namespace BrariRa.Repositories
 			// Runs after the success check, so a failed call surfaces the server message instead
 			// of "Documento no existe".
 			if (returnedMsg.data == null) throw new Exception("Documento no existe");
-			string invoicesString = returnedMsg.data.ToString();
-			CashReturn doc = JsonConvert.DeserializeObject<CashReturn>(invoicesString);
+			string dataString = returnedMsg.data.ToString();
+			CashReturn doc = JsonConvert.DeserializeObject<CashReturn>(dataString);
 			return doc;
 		}
 		/// <summary>

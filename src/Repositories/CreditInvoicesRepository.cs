@@ -89,9 +89,9 @@ namespace BrariRa.Repositories
 
             // ToString() on data re-serializes the JSON payload so it can be deserialized into the
             // typed list.
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString);
+            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(dataString);
 
             return list;
         }
@@ -125,9 +125,9 @@ namespace BrariRa.Repositories
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
 
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString);
+            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(dataString);
 
 
 
@@ -173,9 +173,9 @@ namespace BrariRa.Repositories
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
 
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(invoicesString);
+            List<CreditInvoiceFromList> list = JsonConvert.DeserializeObject<List<CreditInvoiceFromList>>(dataString);
 
 
 
@@ -229,9 +229,9 @@ namespace BrariRa.Repositories
             // throws instead of returning null.
             if (returnedMsg.data == null)
                 throw new Exception("Documento no existe");
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            CreditInvoice doc = JsonConvert.DeserializeObject<CreditInvoice>(invoicesString);
+            CreditInvoice doc = JsonConvert.DeserializeObject<CreditInvoice>(dataString);
 
             return doc;
         }

@@ -70,8 +70,8 @@ namespace BrariRa.Repositories
                 throw new Exception(returnedMsg.message);
             // Data is re-serialized to text and parsed as the currency list. If the envelope
             // carries null data, ToString throws NullReferenceException.
-            var invoicesString = returnedMsg.data.ToString();
-            var list = JsonConvert.DeserializeObject<List<Currency>>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var list = JsonConvert.DeserializeObject<List<Currency>>(dataString);
             return list;
         }
     }

@@ -93,10 +93,10 @@ namespace BrariRa.Repositories
                 throw new Exception(returnedMsg.message);
 
             // transform the data in type T object from the api to a list in string format
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
             // Trasnform string format of the list to an actual list of type T in the program
-            List<Models.CustomerCreditApplicationFromList> list = JsonConvert.DeserializeObject<List<Models.CustomerCreditApplicationFromList>>(invoicesString);
+            List<Models.CustomerCreditApplicationFromList> list = JsonConvert.DeserializeObject<List<Models.CustomerCreditApplicationFromList>>(dataString);
 
             // A successful response with null data throws a NullReferenceException at
             // data.ToString(), not an empty list.
@@ -163,10 +163,10 @@ namespace BrariRa.Repositories
 
             // Null data has already raised "Documento no existe" above, so this call cannot hit
             // null.
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
             // Trasnform string format of the list to an actual list of type T in the program
-            Models.CustomerCreditApplication doc = JsonConvert.DeserializeObject<Models.CustomerCreditApplication>(invoicesString);
+            Models.CustomerCreditApplication doc = JsonConvert.DeserializeObject<Models.CustomerCreditApplication>(dataString);
 
             // The application is deserialized from the data fragment, and unknown JSON fields are
             // ignored.

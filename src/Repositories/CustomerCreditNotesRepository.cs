@@ -93,9 +93,9 @@ namespace BrariRa.Repositories
 
             // data holds the payload as a JSON value. ToString() re-serializes it so it can be
             // deserialized into the typed list.
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString);
+            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(dataString);
 
             return list;
         }
@@ -130,9 +130,9 @@ namespace BrariRa.Repositories
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
 
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString);
+            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(dataString);
 
 
 
@@ -178,9 +178,9 @@ namespace BrariRa.Repositories
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
 
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(invoicesString);
+            List<CustomerCreditNoteFromList> list = JsonConvert.DeserializeObject<List<CustomerCreditNoteFromList>>(dataString);
 
 
 
@@ -236,9 +236,9 @@ namespace BrariRa.Repositories
             // reported as an exception rather than a null return.
             if (returnedMsg.data == null)
                 throw new Exception("Documento no existe");
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
-            CustomerCreditNote doc = JsonConvert.DeserializeObject<CustomerCreditNote>(invoicesString);
+            CustomerCreditNote doc = JsonConvert.DeserializeObject<CustomerCreditNote>(dataString);
 
             return doc;
         }

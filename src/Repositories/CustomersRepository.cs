@@ -94,10 +94,10 @@ namespace BrariRa.Repositories
                 throw new Exception(returnedMsg.message);
 
             // transform the data in type T object from the api to a list in string format
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
             // Trasnform string format of the list to an actual list of type T in the program
-            List<Models.CustomerFromList> list = JsonConvert.DeserializeObject<List<Models.CustomerFromList>>(invoicesString);
+            List<Models.CustomerFromList> list = JsonConvert.DeserializeObject<List<Models.CustomerFromList>>(dataString);
 
             // A successful response whose data is null is not checked here. data.ToString() above
             // throws a NullReferenceException before this point is reached.
@@ -171,10 +171,10 @@ namespace BrariRa.Repositories
 
             // The null check above turns a missing record into the exception "Documento no existe"
             // instead of a NullReferenceException.
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
             // Trasnform string format of the list to an actual list of type T in the program
-            Models.Customer doc = JsonConvert.DeserializeObject<Models.Customer>(invoicesString);
+            Models.Customer doc = JsonConvert.DeserializeObject<Models.Customer>(dataString);
 
             // Name and email are escaped with Uri.EscapeDataString before being appended, as company
             // and role were in the constructor.

@@ -59,8 +59,8 @@ namespace BrariRa.Repositories
 			string apiResponseString = await response.Content.ReadAsStringAsync();
 			ApiResponse returnedMsg = JsonConvert.DeserializeObject<ApiResponse>(apiResponseString);
 			if (returnedMsg.success == false) throw new Exception(returnedMsg.message);
-			string invoicesString = returnedMsg.data.ToString();
-			List<ItemFromList> list = JsonConvert.DeserializeObject<List<ItemFromList>>(invoicesString);
+			string dataString = returnedMsg.data.ToString();
+			List<ItemFromList> list = JsonConvert.DeserializeObject<List<ItemFromList>>(dataString);
 			return list;
 		}
 
@@ -91,8 +91,8 @@ namespace BrariRa.Repositories
 			// A successful response without data is turned into an exception, so callers never
 			// receive null.
 			if (returnedMsg.data == null) throw new Exception("Documento no existe");
-			string invoicesString = returnedMsg.data.ToString();
-			Item doc = JsonConvert.DeserializeObject<Item>(invoicesString);
+			string dataString = returnedMsg.data.ToString();
+			Item doc = JsonConvert.DeserializeObject<Item>(dataString);
 			return doc;
 		}
 		/// <summary>

@@ -65,8 +65,8 @@ namespace BrariRa.Repositories
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
 
-            var invoicesString = returnedMsg.data.ToString();
-            var list = JsonConvert.DeserializeObject<List<Subsidiary>>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var list = JsonConvert.DeserializeObject<List<Subsidiary>>(dataString);
             return list;
         }
 
@@ -100,8 +100,8 @@ namespace BrariRa.Repositories
             if (returnedMsg.data == null)
                 throw new Exception("Documento no existe");
 
-            var invoicesString = returnedMsg.data.ToString();
-            var doc = JsonConvert.DeserializeObject<Subsidiary>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var doc = JsonConvert.DeserializeObject<Subsidiary>(dataString);
             return doc;
         }
 

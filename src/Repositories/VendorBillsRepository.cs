@@ -107,10 +107,10 @@ namespace BrariRa.Repositories
                 throw new Exception("Documento no existe");
 
             // The data field is guaranteed non-null here by the preceding check.
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
             // Trasnform string format of the list to an actual list of type T in the program
-            Models.VendorBill doc = JsonConvert.DeserializeObject<Models.VendorBill>(invoicesString);
+            Models.VendorBill doc = JsonConvert.DeserializeObject<Models.VendorBill>(dataString);
 
             // The bill is deserialized from the re-serialized data, so property names must match
             // the JSON the API returns.

@@ -108,10 +108,10 @@ namespace BrariRa.Repositories
                 throw new Exception("Documento no existe");
 
             // The data field reaches this line non-null, because of the check above.
-            var invoicesString = returnedMsg.data.ToString();
+            var dataString = returnedMsg.data.ToString();
 
             // Trasnform string format of the list to an actual list of type T in the program
-            Models.VendorCreditNote doc = JsonConvert.DeserializeObject<Models.VendorCreditNote>(invoicesString);
+            Models.VendorCreditNote doc = JsonConvert.DeserializeObject<Models.VendorCreditNote>(dataString);
 
             // Fields missing from the JSON stay at their defaults in the returned object.
             return doc;

@@ -63,8 +63,8 @@ namespace BrariRa.Repositories
             if (!returnedMsg.success)
                 throw new Exception(returnedMsg.message);
 
-            var invoicesString = returnedMsg.data.ToString();
-            var list = JsonConvert.DeserializeObject<List<VendorFromList>>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var list = JsonConvert.DeserializeObject<List<VendorFromList>>(dataString);
             return list;
         }
 
@@ -102,8 +102,8 @@ namespace BrariRa.Repositories
             if (returnedMsg.data == null)
                 throw new Exception("Documento no existe");
 
-            var invoicesString = returnedMsg.data.ToString();
-            var doc = JsonConvert.DeserializeObject<Vendor>(invoicesString);
+            var dataString = returnedMsg.data.ToString();
+            var doc = JsonConvert.DeserializeObject<Vendor>(dataString);
             return doc;
         }
 
